@@ -11,15 +11,14 @@ namespace Evade.Tests
     /// </summary>
     public class GameTests
     {
-        static readonly Func<Color, bool> lit = c => c.G > 128;
         static readonly Func<Color, bool> red = c => c.R > 100 && c.G < 20 && c.B < 20;
 
         /// <summary>
-        /// The band of a text line that the game draws at the given height.
+        /// Counts the lit (text or player) pixels of the line that the game draws at height y.
         /// </summary>
-        static Rectangle Line(int y)
+        static int Text(byte[] shot, int y)
         {
-            return new Rectangle(0, y, GameRun.Width, 22);
+            return GameRun.Count(shot, new Rectangle(0, y, GameRun.Width, 22), c => c.G > 128);
         }
 
         static bool Dimmed(byte[] shot)
@@ -43,11 +42,11 @@ namespace Evade.Tests
             {
                 Assert.Equal("Evade", GameRun.Run("xdotool", "getwindowname " + game.Window));
                 byte[] shot = null;
-                Assert.True(GameRun.Until(() => GameRun.Count(shot = game.Shot(), Line(320), lit) > 0, 10), "no intro");
+                Assert.True(GameRun.Until(() => Text(shot = game.Shot(), 320) > 0, 10), "no intro");
                 Assert.Equal(GameRun.Width * GameRun.Height * 3, shot.Length);
                 Assert.Equal(new Color(51, 51, 51), GameRun.Pixel(shot, GameRun.Probe.X, GameRun.Probe.Y));
-                Assert.True(GameRun.Count(shot, Line(160), lit) > 0 && GameRun.Count(shot, Line(185), lit) > 0);
-                return GameRun.Count(shot, Line(GameRun.Height / 2), lit);
+                Assert.True(Text(shot, 160) > 0 && Text(shot, 185) > 0);
+                return Text(shot, GameRun.Height / 2);
             }
         }
 
@@ -73,8 +72,8 @@ namespace Evade.Tests
                 byte[] shot = null;
                 var window = new Rectangle(0, 0, GameRun.Width, GameRun.Height);
                 Assert.True(GameRun.Until(() => GameRun.Count(shot = game.Shot(), window, red) > 0 && !Dimmed(shot), 10), "no blocks");
-                Assert.True(GameRun.Count(shot, Line(20), lit) > 0, "no score");
-                Assert.Equal(0, GameRun.Count(shot, Line(160), lit));
+                Assert.True(Text(shot, 20) > 0, "no score");
+                Assert.Equal(0, Text(shot, 160));
             }
         }
 
@@ -121,14 +120,14 @@ namespace Evade.Tests
                 Assert.True(GameRun.Until(() => new FileInfo(game.HighscoreFile).Length > 0, 60), "no record written");
                 Assert.True(int.Parse(File.ReadAllText(game.HighscoreFile)) > 0);
                 Assert.True(GameRun.Until(() => Dimmed(shot = game.Shot()), 5), "no game-over screen");
-                Assert.True(GameRun.Count(shot, Line(GameRun.Height / 2), lit) > 0, "no new highscore line");
-                Assert.Equal(0, GameRun.Count(shot, Line(185), lit));
+                Assert.True(Text(shot, GameRun.Height / 2) > 0, "no new highscore line");
+                Assert.Equal(0, Text(shot, 185));
             }
             using (var game = new GameRun("99999"))
             {
                 game.Start();
                 Assert.True(GameRun.Until(() => Dimmed(shot = game.Shot()), 60), "no game-over screen");
-                Assert.True(GameRun.Count(shot, Line(185), lit) > 0 && GameRun.Count(shot, Line(210), lit) > 0, "no score lines");
+                Assert.True(Text(shot, 185) > 0 && Text(shot, 210) > 0, "no score lines");
                 Assert.Equal("99999", File.ReadAllText(game.HighscoreFile));
             }
         }
